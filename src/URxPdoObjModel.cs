@@ -1,0 +1,19 @@
+using SQLite;
+
+namespace Ec_Link
+{
+    public class URxPdoObjModel : BaseItem, ISlaveModel
+    {
+        public int SoemID { get; set; }
+
+        /// <summary>
+        /// PDO Index this Obj belongs to
+        /// </summary>
+        public int PdoID { get; set; }
+        public int ObjectID { get; set; }
+        public int SubIndex { get; set; }
+        public int LengthBits { get; set; }
+        public string Name { get; set; }
+        public int IoType { get; set; }
+    }
+}
