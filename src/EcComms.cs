@@ -1,5 +1,4 @@
 using Ec_Link.Helpers;
-using ECLink.EcLink_Serial;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;

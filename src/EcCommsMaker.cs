@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using Ec_Link.Helpers;
-using Syncfusion.Windows.Controls.Input;
 using System.Windows.Controls;
-using Ec_Link.ViewModels;
 using Ec_Link_DB;
 
 namespace Ec_Link

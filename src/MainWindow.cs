@@ -9,10 +9,7 @@
  */
 using Ec_Link_DB;
 using Ec_Link.Helpers;
-using Ec_Link.Services;
 using Ec_Link.Views;
-using Ec_Link.Views.Project;
-using EcTestApp;
 using Microsoft.Win32;
 using System;
 using System.ComponentModel;
