@@ -195,6 +195,20 @@ namespace Ec_Link
         }
 
         /// <summary>
+        /// Stores DatabaseItems with the IDs they carry, replacing any row with the same ID
+        /// </summary>
+        /// <typeparam name="T">The type of DatabaseItem to store</typeparam>
+        /// <param name="items">The DatabaseItems to store</param>
+        /// <returns>The number of DatabaseItems saved</returns>
+        public int InsertOrReplaceItems<T>(IEnumerable<T> items)
+        {
+            lock (locker)
+            {
+                return connection.InsertAll(items, "OR REPLACE", true);
+            }
+        }
+
+        /// <summary>
         /// Runs the given in an table transaction
         /// </summary>
         /// <param name="action">The Action to run inside a transaction</param>
