@@ -52,12 +52,12 @@ namespace Ec_Link
                 MinimumCompatibilityVersion = CurrentMinimumCompatibilityVersion
             };
             var allItems = userDbConnection.GetItems<EclMetadataModel>();
+            // A file's stored version stays as it is, so that CheckDatabaseVersion can read it
             if (allItems.Count() == 0)
             {
                 infoData.ID = 0; // SAVE will auto increment for FIRST time
+                userDbConnection.SaveItem(infoData);
             }
-
-            userDbConnection.SaveItem(infoData);
             userDbConnection.CreateTable<URxPdoMapModel>();
             userDbConnection.CreateTable<UTxPdoMapModel>();
             userDbConnection.CreateTable<URxPdoObjModel>();
