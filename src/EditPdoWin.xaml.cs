@@ -16,6 +16,8 @@ namespace Ec_Link
     public EditPdoWin(bool isRx, bool isNew, bool isXml, object pdoItem, int selectedSlaveID, EcSlaveModel selectedSlave, int selectedPdoIndex )
     {
       InitializeComponent();
+      Loaded += Window_Loaded;
+      Closed += Window_Closed;
 
       if (selectedSlaveID == 0)
         return;

@@ -29,6 +29,8 @@ namespace Ec_Link
         public UserSdoObjWin(USdoObjListModel selectedObj)
         {
             InitializeComponent();
+            Loaded += Window_Loaded;
+            Closed += Window_Closed;
 
             SdoTypeCombo.ItemsSource = VendorDefs.OmronDataTypes.Keys;
             SdoSubTypeCombo.ItemsSource = VendorDefs.OmronDataTypes.Keys;
@@ -39,7 +41,7 @@ namespace Ec_Link
             {
                 SdoNameTxt.Text = selectedObj.Name;
                 SdoIndexTxt.Text = System.Convert.ToString(selectedObj.Index, 16);
-                SdoTypeCombo.SelectedIndex = selectedObj.ParamType;
+                SdoTypeCombo.SelectedIndex = selectedObj.ParamType - 1;
                 SdoBitSizeTxt.Text = selectedObj.ParamSize.ToString();
                 SdoSubNameTxt.Text = selectedObj.SubName;
 
