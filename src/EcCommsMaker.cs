@@ -86,9 +86,9 @@ namespace Ec_Link
                 }
 
             }
-            //Compile output copy List in to an array of correct size (mapCount) 
-            var output = new EcComms.ECxPDOMap_t[mapCount];
-            for (int i = 0; i < mapCount; i++)
+            //Compile output copy List in to an array of correct size (enetIndex: the maps that have objects, as the Tx list holds)
+            var output = new EcComms.ECxPDOMap_t[enetIndex];
+            for (int i = 0; i < enetIndex; i++)
             {
                 output[i] = pdoMapCollection[i];
             }

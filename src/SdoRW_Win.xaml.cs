@@ -18,6 +18,7 @@ namespace Ec_Link
             InitializeComponent();
 
             SdoTypeCombo.ItemsSource = VendorDefs.OmronDataTypes.Keys;
+            OnlineDeviceCombo.ItemsSource = ViewModel.OnlineWinVM.EcOnlineCollection[0].SubItems;
             OnlineDeviceCombo.SelectedIndex = selectedDeviceIndex;
             SdoConsoleTxt.Text = string.Format("\t\t*************** SDO Viewer ***************\n");
 
@@ -33,7 +34,6 @@ namespace Ec_Link
         private void Window_Loaded(object sender, EventArgs e)
         {
             IsOpen = true;
-            OnlineDeviceCombo.ItemsSource = ViewModel.OnlineWinVM.EcOnlineCollection[0].SubItems;
         }
 
         /// <summary>
