@@ -1993,7 +1993,7 @@ namespace Ec_Link
     public partial class ObjectType
     {
 
-        private ObjectTypeIndex indexField;
+        private PdoTypeIndex indexField;
 
         private NameType[] nameField;
 
@@ -2006,7 +2006,7 @@ namespace Ec_Link
         private ObjectTypeFlags flagsField;
 
         /// <remarks/>
-        public ObjectTypeIndex Index
+        public PdoTypeIndex Index
         {
             get
             {
@@ -2081,32 +2081,6 @@ namespace Ec_Link
             set
             {
                 this.flagsField = value;
-            }
-        }
-    }
-
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.7.3056.0")]
-    [System.SerializableAttribute()]
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true)]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    public partial class ObjectTypeIndex
-    {
-
-        private string valueField;
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlTextAttribute()]
-        public string Value
-        {
-            get
-            {
-                return this.valueField;
-            }
-            set
-            {
-                this.valueField = value;
             }
         }
     }
@@ -2248,7 +2222,7 @@ namespace Ec_Link
     public partial class PdoTypeEntry
     {
 
-        private PdoTypeEntryIndex indexField;
+        private PdoTypeIndex indexField;
 
         private string subIndexField;
 
@@ -2259,7 +2233,7 @@ namespace Ec_Link
         private PdoTypeEntryDataType dataTypeField;
 
         /// <remarks/>
-        public PdoTypeEntryIndex Index
+        public PdoTypeIndex Index
         {
             get
             {
@@ -2321,32 +2295,6 @@ namespace Ec_Link
             set
             {
                 this.dataTypeField = value;
-            }
-        }
-    }
-
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.7.3056.0")]
-    [System.SerializableAttribute()]
-    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true)]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    public partial class PdoTypeEntryIndex
-    {
-
-        private string valueField;
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlTextAttribute()]
-        public string Value
-        {
-            get
-            {
-                return this.valueField;
-            }
-            set
-            {
-                this.valueField = value;
             }
         }
     }

@@ -13,7 +13,7 @@ namespace Ec_Link.Tests
         [InlineData(null, "0")]
         public void PdoEntrySubIndex_IsWrittenInDecimal(string subIndex, string expected)
         {
-            PdoTypeEntry entry = new PdoTypeEntry { Index = new PdoTypeEntryIndex { Value = "#x7000" }, SubIndex = subIndex };
+            PdoTypeEntry entry = new PdoTypeEntry { Index = new PdoTypeIndex { Value = "#x7000" }, SubIndex = subIndex };
 
             Assert.Equal(expected, ECInfoConverter.EC_ToRxPdoEntry(entry, 1, 1).SubIndex);
             Assert.Equal(expected, ECInfoConverter.EC_ToTxPdoEntry(entry, 1, 1).SubIndex);
