@@ -53,18 +53,24 @@ namespace Ec_Link
         }
 
         /// <summary>
-        /// Tells the user when the loaded project is older than this program opens, and then
-        /// falls back to no project. True when the project can be used.
+        /// Tells the user when the loaded project is older than this program opens, or needs a
+        /// newer program, and then falls back to no project. True when the project can be used.
         /// </summary>
         public bool CheckDatabaseVersion()
         {
             EclMetadataModel info = UDatabaseHandler.GetTableList<EclMetadataModel>().FirstOrDefault();
-            if (info == null || info.DatabaseVersion >= UDatabaseHandler.CurrentMinimumCompatibilityVersion || DatabaseVersionUpgrade.Version_0_1_To_2())
+            if (info == null)
             {
                 return true;
             }
-            Misc.ShowMessage(string.Format("The project's database version is {0}; this version of EC-Link opens version {1} or newer.",
-                info.DatabaseVersion, UDatabaseHandler.CurrentMinimumCompatibilityVersion), "Project Not Opened");
+            bool tooOld = info.DatabaseVersion < UDatabaseHandler.CurrentMinimumCompatibilityVersion;
+            bool tooNew = info.MinimumCompatibilityVersion > UDatabaseHandler.CurrentDbVersion;
+            if (!tooOld && !tooNew || tooOld && !tooNew && DatabaseVersionUpgrade.Version_0_1_To_2())
+            {
+                return true;
+            }
+            Misc.ShowMessage(string.Format("The project's database version is {0} and it needs version {1} or newer; this EC-Link has version {2} and opens version {3} or newer.",
+                info.DatabaseVersion, info.MinimumCompatibilityVersion, UDatabaseHandler.CurrentDbVersion, UDatabaseHandler.CurrentMinimumCompatibilityVersion), "Project Not Opened");
             ViewModel.WorkingProjectPath = string.Empty;
             UDatabaseHandler.CreateDatabase(string.Empty);
             return false;
