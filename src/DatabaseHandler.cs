@@ -84,6 +84,7 @@ namespace Ec_Link
             LastDeviceIdModel lastId = importedDb.GetItems<LastDeviceIdModel>().FirstOrDefault(o => o.DatabaseName == databaseName)
                                        ?? new LastDeviceIdModel { DatabaseName = databaseName };
             int startId = lastId.LastDeviceID + 1;
+            int endId = startId + devices.Length - 1;
 
             importedDb.SaveItem(new ImportedDbModel
             {
@@ -92,7 +93,7 @@ namespace Ec_Link
                 VendorName = ECInfoConverter.GetNameEn(info.Vendor.Name),
                 VendorId = info.Vendor.Id,
                 StartDeviceID = startId,
-                EndDeviceID = startId + devices.Length - 1
+                EndDeviceID = endId
             });
 
             Database db = GetVendorDatabase(databaseName);
@@ -137,7 +138,7 @@ namespace Ec_Link
                 }
             });
 
-            lastId.LastDeviceID = startId + devices.Length - 1;
+            lastId.LastDeviceID = endId;
             importedDb.SaveItem(lastId);
         }
 

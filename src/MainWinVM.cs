@@ -381,7 +381,7 @@ namespace Ec_Link
             }
 
             AddAll(SdoXmlCollection, VendorRows<SdoObjects>(slave.Eep_man).Where(o => o.DeviceID == slave.XmlDbID));
-            AddAll(SdoUserCollection, UDatabaseHelper.SdoUdatabaseToUI(soemId));
+            RefreshSdoUserCollection();
             AddAll(RxPdoXmlObjColl, VendorRows<RxPdo_Entry>(slave.Eep_man).Where(o => o.DeviceID == slave.XmlDbID));
             AddAll(TxPdoXmlObjColl, VendorRows<TxPdo_Entry>(slave.Eep_man).Where(o => o.DeviceID == slave.XmlDbID));
             SelectedSlaveSettings = UDatabaseHandler.GetTableList<JALDANIXSettings>().FirstOrDefault(o => o.SoemID == soemId) ?? new JALDANIXSettings { SoemID = soemId };
