@@ -157,7 +157,8 @@ namespace Ec_Link
                     return item.ID;
                 }
                 else
-                    return connection.Insert(item);
+                    connection.Insert(item);
+                return item.ID;
             }
         }
 

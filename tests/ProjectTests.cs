@@ -174,5 +174,15 @@ namespace Ec_Link.Tests
             Assert.True(VM.SelectedSlaveSettings.UseConfigTable);
             Assert.Equal(0x5u, UDatabaseHandler.GetTableList<JALDANIXSettings>().Single().Settings1);
         }
+
+        [Fact]
+        public void SaveItem_GivesTheNewRowsID()
+        {
+            Database db = new Database(NewProject());
+            db.SaveItem(new UMasterModel { Name = "First" });
+
+            Assert.Equal(2, db.SaveItem(new UMasterModel { Name = "Second" }));
+            db.CloseConnection();
+        }
     }
 }
