@@ -210,7 +210,7 @@ namespace Ec_Link
                             sdoItem.paramSize = (ushort)sdoData[c].ParamSize;
                             sdoItem.paramType = (ushort)sdoData[c].ParamType;
                         }
-                        if (sdoData.Count < MAX_COUNT) //Limit to 100
+                        if (sdoCollection.Count < MAX_COUNT) //Limit to 100
                         {
                             sdoCollection.Add(sdoItem);
                         }
@@ -233,7 +233,7 @@ namespace Ec_Link
             {
                 //populate array of Slave Checklist structures
                 var index = 0;
-                foreach (var o in _slaveChecklist)
+                foreach (var o in _slaveChecklist.Take(slaveChecklist.Length))
                 {
                     var slave = new EcComms.SlaveChecklist_t
                     {

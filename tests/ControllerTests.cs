@@ -114,6 +114,23 @@ namespace Ec_Link.Tests
         }
 
         [Fact]
+        public void Download_KeepsToTheControllersLimits()
+        {
+            ProjectWithSlaves(Enumerable.Repeat("AIO-04 digital output", 13).ToArray());
+            UDatabaseHandler.InsertAll(Enumerable.Range(1, 9).SelectMany(soemId => Enumerable.Range(0, soemId == 1 ? 100 : 12)
+                .Select(i => new USdoObjModel { SoemID = soemId, Index = 0x2000 + i })).ToList());
+
+            // A slave with 100 SDOs sends its first 12, and the whole list stops at 100
+            EcCommsMaker.CreateSdoDataNetObj(1, out int sdoCount);
+            Assert.Equal(12, sdoCount);
+            EcCommsMaker.CreateSdoDataNetObj(9, out sdoCount);
+            Assert.Equal(100, sdoCount);
+
+            // The checklist holds the 12 slaves the controller takes
+            Assert.Equal(Enumerable.Range(1, 12).Select(o => (uint)o), EcCommsMaker.CreateChecklistNetObj(13).Select(o => o.SoemID));
+        }
+
+        [Fact]
         public void FlashBuffer_HoldsTheZippedProjectAndEndsInTheMark()
         {
             string project = NewProject();
