@@ -141,7 +141,7 @@ namespace Ec_Link
         IndexValue = SdoIndexTxt.Text,
         Type = SdoTypeTxt.Text,
         BitSize = int.Parse(SdoBitSizeTxt.Text),
-        SubIndex = int.Parse(SdoSubInTxt.Text),
+        SubIndex = int.TryParse(SdoSubInTxt.Text, out int subIndex) ? subIndex : 0,
         SubBitSize = SdoSubTypeTxt.Text.Length > 1 ? int.Parse(SdoSubBitSizeTxt.Text) : 0,
         SubType = SdoSubTypeTxt.Text,
         SubName = SdoSubNameTxt.Text,

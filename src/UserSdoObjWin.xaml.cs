@@ -102,7 +102,7 @@ namespace Ec_Link
             tmpModel.ParamSize = int.Parse(SdoBitSizeTxt.Text);
 
             tmpModel.SubName = SdoSubNameTxt.Text;
-            tmpModel.SubIndex = int.Parse(SdoSubInTxt.Text);
+            tmpModel.SubIndex = int.TryParse(SdoSubInTxt.Text, out int subIndex) ? subIndex : 0;
 
             if (SdoSubTypeCombo.SelectedItem != null)
             {
@@ -112,7 +112,7 @@ namespace Ec_Link
             {
                 tmpModel.SubParamType = 0;
             }
-            tmpModel.SubParamSize = int.Parse(SdoSubBitSizeTxt.Text);
+            tmpModel.SubParamSize = int.TryParse(SdoSubBitSizeTxt.Text, out int subParamSize) ? subParamSize : 0;
 
 
             tmpModel.ID = _selectedObj.ID;
