@@ -58,7 +58,7 @@ namespace Ec_Link
             string[] commandArgs = Environment.GetCommandLineArgs();
 
             // Checks if more args than just the application name, then check if .ECL file is being opened
-            if (commandArgs.GetLength(0) > 1 && commandArgs[1].EndsWith(".ECL"))
+            if (commandArgs.GetLength(0) > 1 && commandArgs[1].EndsWith(".ECL", StringComparison.OrdinalIgnoreCase))
             {
                 
                 ViewModel.WorkingProjectPath = commandArgs[1];
