@@ -304,7 +304,7 @@ namespace Ec_Link
         /// </summary>
         public int IoType { get; set; }
     }
-    public class TxIoTypeModelUI : Ec_Link_DB.RxPdo_Entry
+    public class TxIoTypeModelUI : Ec_Link_DB.TxPdo_Entry
     {
         /// <summary>
         /// Gets or sets the I/O type. 
