@@ -506,19 +506,19 @@ namespace Ec_Link
                     ret = GetResponse<ecxSlaveInfoMsg_t>(rxTxSocket, ref RxMsg, (uint)ECxMSGTypes.ECMSG_GET_SLAVE_INFO, waitMS: 2000, errorCode: out errorCode);
                     if (ret == -2)
                     {
-                        _EcxSlaveInfo = new ecxSlaveInfoMsg_t();
+                        EcxSlaveInfo = new ecxSlaveInfoMsg_t();
                         return;
                     }
                     else if (ret == -1)
                     {
-                        _EcxSlaveInfo = new ecxSlaveInfoMsg_t();
+                        EcxSlaveInfo = new ecxSlaveInfoMsg_t();
                         return;
                     }
                     else
                     {
                         if (RxMsg.slaveCount > MAX_SLAVE_CFG)
                         {
-                            _EcxSlaveInfo = new ecxSlaveInfoMsg_t();
+                            EcxSlaveInfo = new ecxSlaveInfoMsg_t();
                             return;
                         }
                     }
@@ -817,7 +817,7 @@ namespace Ec_Link
             UInt32 wordCount = (UInt32)downloadBfr.Length / 2;
             UInt32 byteCount = (UInt32)downloadBfr.Length;
 
-            Socket rxTxSocket = CreateEcSocket(_SelectedAdapter, 0);
+            using Socket rxTxSocket = CreateEcSocket(_SelectedAdapter, 0);
             IPEndPoint ipDestination = new IPEndPoint(iPAddress, ECx_IP_PORT);
 
             msgGeneric ecMsgFWupgStart = new msgGeneric
@@ -1048,6 +1048,7 @@ namespace Ec_Link
                         catch (SocketException e)
                         {
                             Console.WriteLine(e.Message);
+                            continue;
                         }
                         IPEndPoint ep = (IPEndPoint)rxEp;
                         byte[] ipAddr = ep.Address.GetAddressBytes();

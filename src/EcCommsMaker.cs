@@ -337,8 +337,9 @@ namespace Ec_Link
 
             }
 
-            catch
+            catch (Exception ex)
             {
+                errorSlaves.Add(ex.Message);
                 return false;
             }
 

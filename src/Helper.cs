@@ -26,7 +26,7 @@ namespace Ec_Link
 
             using (var stream = new MemoryStream(imgByte))
             {
-                var bitmap = new System.Drawing.Bitmap(stream);
+                using var bitmap = new System.Drawing.Bitmap(stream);
                 bitmap.MakeTransparent(System.Drawing.Color.White);
 
                 using (var ms = new MemoryStream())

@@ -55,7 +55,7 @@ namespace Ec_Link
             set
             {
                 Settings1 = (uint)(value ? Settings1 | 0x0004 : Settings1 & 0xFFFFFFFFFFFFFFFB);
-                PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(DCSettings)));
+                PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(UseConfigTable)));
             }
         }
 

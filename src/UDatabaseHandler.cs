@@ -34,6 +34,7 @@ namespace Ec_Link
             if (databasePath == string.Empty)
             {
                 string path = DummyDbPath;
+                userDbConnection?.CloseConnection();
                 userDbConnection = new Database(path);
                 CurrentDatabasePath = path;
             }
