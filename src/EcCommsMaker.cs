@@ -261,7 +261,7 @@ namespace Ec_Link
                 // Initialize all strings in the structur to be NULL Strings
                 exCfg.Init(); 
 
-                var _slaves = UDatabaseHandler.GetTableList<USlaveModel>().Where(o => o.MasterID == 0).ToList();
+                var _slaves = UDatabaseHandler.GetTableList<USlaveModel>().Where(o => o.MasterID == 0).OrderBy(o => o.SoemID).ToList();
                 int index = 0;
 
                 foreach (var slave in _slaves)

@@ -114,6 +114,20 @@ namespace Ec_Link.Tests
         }
 
         [Fact]
+        public void MovedSlave_GetsItsSettingsAtItsNewPlace()
+        {
+            ProjectWithSlaves("AIO-04 digital output", "AD-24 servo drive");
+            EcSlaveModel drive = SelectSlave(2);
+            VM.SelectedSlaveSettings.UseConfigTable = true;
+            VM.SaveValues(2, drive);
+
+            VM.ShiftNodeUp(2);
+
+            Assert.True(EcCommsMaker.CreateExCfgObj(out EcComms.EC_SlaveExCfg_t exCfg, out var errorSlaves));
+            Assert.Equal((0x2402u, 4u), (exCfg.SlaveSIICfgList[0].id, exCfg.SlaveSettings[0].boolSettings));
+        }
+
+        [Fact]
         public void Download_KeepsToTheControllersLimits()
         {
             ProjectWithSlaves(Enumerable.Repeat("AIO-04 digital output", 13).ToArray());
