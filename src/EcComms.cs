@@ -238,7 +238,7 @@ namespace Ec_Link
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
             public Byte[] unused;
 
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 5)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = (int)EcComms.MAX_NW_PDO_OBJECTS)]
             public ECxPDOMap_t[] pdoMap;
         };
 
@@ -250,7 +250,7 @@ namespace Ec_Link
             public uint MsgType;
 
             public UInt32 SdoListCount;
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 20)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = (int)EcComms.MAX_SDO_OBJECTS_TRANSMIT)]
             public SDOdata_t[] SDOdata;
         };
 
@@ -262,7 +262,7 @@ namespace Ec_Link
             public uint MsgType;
 
             public uint slaveCount;
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 12)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = (int)EcComms.MAX_SLAVE_CFG)]
             public SlaveIdentity_t[] SlaveIdentity;
         };
 
@@ -440,7 +440,7 @@ namespace Ec_Link
             UInt32 errorCode = ERROR_NONE;
 
 
-            if (!IPAddress.TryParse(SelectedControllerIP.ToString(), out IPAddress ApadderIP))
+            if (!IPAddress.TryParse(SelectedControllerIP.ToString(), out IPAddress controllerIP))
             {
                 if (!ViewModel.MainWinVM.IsControllerConnected)
                 {
@@ -649,22 +649,22 @@ namespace Ec_Link
             {
                 IPEndPoint ipDestination = new IPEndPoint(iPAddress, ECx_IP_PORT);
                 int PDOcounter = 0;
-                int LoopCount = (int)Math.Ceiling(pdoMap.Length / 5.0);
+                int LoopCount = (int)Math.Ceiling(pdoMap.Length / (double)MAX_NW_PDO_OBJECTS);
 
                 for (int i = LoopCount; i > 0; i--)
                 {
                     ecxPDOListMsg_t pdoListMsg = new ecxPDOListMsg_t();
                     pdoListMsg.Sig = HICON_MSG_SIGN;
                     pdoListMsg.MsgType = (uint)ECxMSGTypes.ECMSG_CACHE_PDOs;
-                    pdoListMsg.pdoMap = pdoMap.Skip(PDOcounter).Take(5).ToArray();
+                    pdoListMsg.pdoMap = pdoMap.Skip(PDOcounter).Take((int)MAX_NW_PDO_OBJECTS).ToArray();
                     //Resize to max size
-                    Array.Resize(ref pdoListMsg.pdoMap, 5);
-                    pdoListMsg.MapCount = (UInt32)pdoMap.Skip(PDOcounter).Take(5).ToArray().Length;
-                    PDOcounter += pdoMap.Skip(PDOcounter).Take(5).ToArray().Length;
+                    Array.Resize(ref pdoListMsg.pdoMap, (int)MAX_NW_PDO_OBJECTS);
+                    pdoListMsg.MapCount = (UInt32)pdoMap.Skip(PDOcounter).Take((int)MAX_NW_PDO_OBJECTS).ToArray().Length;
+                    PDOcounter += pdoMap.Skip(PDOcounter).Take((int)MAX_NW_PDO_OBJECTS).ToArray().Length;
                     pdoListMsg.pdoDirRx = (byte)dirRx;
                     Byte[] SendBytes = StructureToByteArray(pdoListMsg);
                     Byte[] EmptyArray = StructureToByteArray(new ECxPDOMap_t());
-                    Int64 SendData = SendBytes.Length - (EmptyArray.Length * 5);
+                    Int64 SendData = SendBytes.Length - (EmptyArray.Length * MAX_NW_PDO_OBJECTS);
                     rxTxSocket.SendTo(SendBytes, (int)(SendData + (pdoListMsg.MapCount * EmptyArray.Length)), SocketFlags.None, ipDestination);
 
                     msgCmd RxMsg = new msgCmd();
@@ -689,21 +689,21 @@ namespace Ec_Link
             using (Socket rxTxSocket = CreateEcSocket(_SelectedAdapter, 0))
             {
                 IPEndPoint ipDestination = new IPEndPoint(iPAddress, ECx_IP_PORT);
-                int PDOcounter = 0;
-                int LoopCount = (int)Math.Ceiling(sdoData.Length / 20.0);
+                int sdoCounter = 0;
+                int LoopCount = (int)Math.Ceiling(sdoData.Length / (double)MAX_SDO_OBJECTS_TRANSMIT);
 
                 for (int i = LoopCount; i > 0; i--)
                 {
                     ecxSDOListMsg_t sdoListMsg = new ecxSDOListMsg_t();
                     sdoListMsg.Sig = HICON_MSG_SIGN;
                     sdoListMsg.MsgType = (uint)ECxMSGTypes.ECMSG_CACHE_SDOs;
-                    sdoListMsg.SDOdata = sdoData.Skip(PDOcounter).Take(20).ToArray();
-                    Array.Resize(ref sdoListMsg.SDOdata, 20);
-                    sdoListMsg.SdoListCount += (uint)sdoData.Skip(PDOcounter).Take(20).ToArray().Length;
-                    PDOcounter += (int)sdoListMsg.SdoListCount;
+                    sdoListMsg.SDOdata = sdoData.Skip(sdoCounter).Take((int)MAX_SDO_OBJECTS_TRANSMIT).ToArray();
+                    Array.Resize(ref sdoListMsg.SDOdata, (int)MAX_SDO_OBJECTS_TRANSMIT);
+                    sdoListMsg.SdoListCount += (uint)sdoData.Skip(sdoCounter).Take((int)MAX_SDO_OBJECTS_TRANSMIT).ToArray().Length;
+                    sdoCounter += (int)sdoListMsg.SdoListCount;
                     Byte[] SendBytes = StructureToByteArray(sdoListMsg);
                     Byte[] EmptyArray = StructureToByteArray(new SDOdata_t());
-                    Int64 SendData = SendBytes.Length - (EmptyArray.Length * 20);
+                    Int64 SendData = SendBytes.Length - (EmptyArray.Length * MAX_SDO_OBJECTS_TRANSMIT);
                     rxTxSocket.SendTo(SendBytes, (int)(SendData + (sdoListMsg.SdoListCount * EmptyArray.Length)), SocketFlags.None, ipDestination);
 
                     msgCmd RxMsg = new msgCmd();
@@ -953,8 +953,8 @@ namespace Ec_Link
                     int szTotalBytes = (int)fWupgBlock.MsgCntr;
                     bfrOffset += (int)fWupgBlock.BfrWordSize;
                     var ProjdataText = Encoding.Default.GetString(fWupgBlock.ProgBfr);
-                    int checkSactionCode = ProjdataText.IndexOf("@Z1p3nd@");
-                    if (checkSactionCode != -1)
+                    int zipEndIndex = ProjdataText.IndexOf("@Z1p3nd@");
+                    if (zipEndIndex != -1)
                     {
                         Byte[] outBfr = new Byte[szTotalBytes];
                         Array.Copy(inBfr, outBfr, szTotalBytes);
@@ -1051,8 +1051,6 @@ namespace Ec_Link
                             continue;
                         }
                         IPEndPoint ep = (IPEndPoint)rxEp;
-                        byte[] ipAddr = ep.Address.GetAddressBytes();
-                        var lastOctet = ipAddr[3];
                         msgGeneric GenericReply = new msgGeneric();
                         if (Disect_RxGenericPacket(bufferData, FWUPG_IPFW_INFO, ref GenericReply))
                         {
@@ -1106,7 +1104,6 @@ namespace Ec_Link
                 socket.Dispose();
 
             scanActionProgress = -1;
-            Func<float> getProgress = new Func<float>(delegate () { return scanActionProgress; });
             scanActionProgress = 0;
         }
 

@@ -18,18 +18,16 @@ namespace Ec_Link
             res = 0;
             var pdoMapCollection = new EcComms.ECxPDOMap_t[100];
 
-            var mapCount = 0;
             int enetIndex = 0;
 
             for (int slave = 1; slave <= slaveCount; slave++)
             {
                 var pdoMaps = UDatabaseHandler.GetTableList<URxPdoMapModel>().Where(o => o.SoemID == slave && o.IsChecked).ToList();
-                mapCount += pdoMaps.Count;
-                if (pdoMaps.Count > 8)
+                if (pdoMaps.Count > EcComms.MAX_PDO_MAP_PER_DIR)
                 {
                     MessageBox.Show(
                         string.Format("ERROR: Slave {0} is configured with {1} PDO's. EC01 supports a maximum of {2} PDOs per slave. Configuration not downloaded",
-                        slave, pdoMaps.Count, 8));
+                        slave, pdoMaps.Count, EcComms.MAX_PDO_MAP_PER_DIR));
 
                     res= -1;
 
@@ -46,17 +44,17 @@ namespace Ec_Link
                         {
                             pdoID = (ushort)pdoMap.PdoID,
                             SoemID = (uint)pdoMap.SoemID,
-                            PdoOBJ = new EcComms.PDO_Object_t[32],
+                            PdoOBJ = new EcComms.PDO_Object_t[EcComms.MAX_PDO_OBJECTS_PER_MAP],
                             IsMandatory = Convert.ToByte(pdoMap.IsMandatory),
                             IsFixed = Convert.ToByte(pdoMap.IsFixed),
                             Unused = new byte[2]
                         };
 
-                        if (pdoMapObjects.Count > 32)
+                        if (pdoMapObjects.Count > EcComms.MAX_PDO_OBJECTS_PER_MAP)
                         {
                             MessageBox.Show(
                                 string.Format("ERROR: Slave {0} : PDO {1:X} is configured with {2} PDO objects. EC01 supports a maximum of {3} objects per PDO. Configuration not downloaded",
-                                slave, pdoMap.PdoID, pdoMapObjects.Count, 32));
+                                slave, pdoMap.PdoID, pdoMapObjects.Count, EcComms.MAX_PDO_OBJECTS_PER_MAP));
 
                             res= -1;
 
@@ -66,7 +64,7 @@ namespace Ec_Link
 
                         if (pdoMapObjects.Count > 0)
                         {
-                            for (int obj = 0; obj < pdoMapObjects.Count && obj < 32; obj++)
+                            for (int obj = 0; obj < pdoMapObjects.Count && obj < EcComms.MAX_PDO_OBJECTS_PER_MAP; obj++)
                             {
                                 var pdoOBj = new EcComms.PDO_Object_t
                                 {
@@ -105,17 +103,14 @@ namespace Ec_Link
             res = 0;
             var pdoMapCollection = new List<EcComms.ECxPDOMap_t>();
 
-            var mapCount = 0;
-
             for (int slave = 1; slave <= slaveCount; slave++)
             {
                 var pdoMaps = UDatabaseHandler.GetTableList<UTxPdoMapModel>().Where(o => o.SoemID == slave && o.IsChecked).ToList();
-                mapCount += pdoMaps.Count;
-                if (pdoMaps.Count > 8)
+                if (pdoMaps.Count > EcComms.MAX_PDO_MAP_PER_DIR)
                 {
                     MessageBox.Show(
                         string.Format("ERROR: Slave {0} is configured with {1} PDO's. EC01 supports a maximum of {2} PDOs per slave. Configuration not downloaded",
-                        slave, pdoMaps.Count, 8));
+                        slave, pdoMaps.Count, EcComms.MAX_PDO_MAP_PER_DIR));
                     res = -1;                   
                     return null;        
                 }
@@ -130,17 +125,17 @@ namespace Ec_Link
                         {
                             pdoID = (ushort)pdoMap.PdoID,
                             SoemID = (uint)pdoMap.SoemID,
-                            PdoOBJ = new EcComms.PDO_Object_t[32],
+                            PdoOBJ = new EcComms.PDO_Object_t[EcComms.MAX_PDO_OBJECTS_PER_MAP],
                             IsMandatory = Convert.ToByte(pdoMap.IsMandatory),
                             IsFixed = Convert.ToByte(pdoMap.IsFixed),
                             Unused = new byte[2]
                         };
 
-                        if (pdoMapObjects.Count > 32)
+                        if (pdoMapObjects.Count > EcComms.MAX_PDO_OBJECTS_PER_MAP)
                         {
                             MessageBox.Show(
                                 string.Format("ERROR: Slave {0} : PDO {1:X} is configured with {2} PDO objects. EC01 supports a maximum of {3} objects per PDO. Configuration not downloaded",
-                                slave, pdoMap.PdoID, pdoMapObjects.Count, 32));
+                                slave, pdoMap.PdoID, pdoMapObjects.Count, EcComms.MAX_PDO_OBJECTS_PER_MAP));
 
                             res = -1;
                             return null;
@@ -150,7 +145,7 @@ namespace Ec_Link
                         if (pdoMapObjects.Count > 0)
                         {
 
-                            for (int obj = 0; obj < pdoMapObjects.Count && obj < 32; obj++)
+                            for (int obj = 0; obj < pdoMapObjects.Count && obj < EcComms.MAX_PDO_OBJECTS_PER_MAP; obj++)
                                 
                             {
                                 var pdoOBj = new EcComms.PDO_Object_t
@@ -179,7 +174,6 @@ namespace Ec_Link
 
         public static EcComms.SDOdata_t[] CreateSdoDataNetObj(int slaveCount, out int SdoListCount)
         {
-            const int MAX_COUNT = 100;
             var sdoCollection = new List<EcComms.SDOdata_t>();
 
             for (int slave = 1; slave <= slaveCount; slave++)
@@ -210,7 +204,7 @@ namespace Ec_Link
                             sdoItem.paramSize = (ushort)sdoData[c].ParamSize;
                             sdoItem.paramType = (ushort)sdoData[c].ParamType;
                         }
-                        if (sdoCollection.Count < MAX_COUNT) //Limit to 100
+                        if (sdoCollection.Count < EcComms.MAX_SDO_OBJECTS) //Limit to 100
                         {
                             sdoCollection.Add(sdoItem);
                         }
@@ -226,7 +220,7 @@ namespace Ec_Link
 
         public static EcComms.SlaveChecklist_t[] CreateChecklistNetObj(int slaveCount)
         {
-            var slaveChecklist = new EcComms.SlaveChecklist_t[12];
+            var slaveChecklist = new EcComms.SlaveChecklist_t[EcComms.MAX_SLAVE_CFG];
 
             var _slaveChecklist = UDatabaseHandler.GetTableList<USlaveModel>().Where(o => o.MasterID == 0).ToList();
             if (_slaveChecklist.Count > 0)
