@@ -83,14 +83,14 @@ namespace Ec_Link
                 {
 
 
-                    foreach (Type temp in tableTypeLs)
+                    foreach (Type tableType in tableTypeLs)
                     {
-                      if (!TableExists(temp))
+                      if (!TableExists(tableType))
                       {
                             continue;
                       }
 
-                      string tableName = "\"" + temp.Name.Replace("\"", "\"\"") + "\"";
+                      string tableName = "\"" + tableType.Name.Replace("\"", "\"\"") + "\"";
                       string columnName = "\"" + (columnParm ?? string.Empty).Replace("\"", "\"\"") + "\"";
                       
                       for (int i = firstID; i <= lastID; i++)
@@ -188,10 +188,7 @@ namespace Ec_Link
         {
             lock (locker)
             {
-                int result = 0;
-                result = connection.InsertAll(items, true);
-
-                return result;
+                return connection.InsertAll(items, true);
             }
         }
 
@@ -264,7 +261,7 @@ namespace Ec_Link
         }
 
         /// <summary>
-        /// Gets the number of rows inserted on the last query
+        /// Gets the row ID of the last inserted row
         /// </summary>
         /// <returns></returns>
         public int GetLastInsertrowid()

@@ -253,15 +253,6 @@ namespace Ec_Link
         {
             if (objectType == null) return null;
 
-            string flags = string.Empty;
-            int infoLength = objectType.Info?.Items?.Length ?? 0;
-            for (int i = 0; i < infoLength; i++)
-            {
-                flags += objectType.Info.Items[i].ToString();
-                flags += ",";
-                flags += objectType.Info.ItemsElementName[i].ToString();
-            }
-
             Ec_Link_DB.SdoObjects deviceObject = new Ec_Link_DB.SdoObjects()
             {
                 DeviceID = deviceID,

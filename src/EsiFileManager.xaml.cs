@@ -33,8 +33,8 @@ namespace Ec_Link
     // Footer                                                                    
     public void RemoveImportedXml_Click(object sender, RoutedEventArgs e)
     {
-      Button MenuItem = sender as Button;
-      ImportedDbModel ContextItemData = MenuItem.DataContext as ImportedDbModel;
+      Button button = sender as Button;
+      ImportedDbModel ContextItemData = button.DataContext as ImportedDbModel;
 
       DatabaseHandler.DeleteImportedFileData(ContextItemData);
       LoadFileList();

@@ -35,7 +35,7 @@ namespace Ec_Link
         [Ignore]
         public bool DCOverride
         {
-            get { return ((Settings1 & 0x0001) != 0 ? true : false); }
+            get { return (Settings1 & 0x0001) != 0; }
             // The mask literal is 64-bit, so Settings1 is widened, one bit is cleared and the
             // result is cast back to uint; for example, 0x7 set to false becomes 0x6.
             set { Settings1 = (uint)(value ? Settings1 | 0x0001 : Settings1 & 0xFFFFFFFFFFFFFFFE); }
@@ -44,14 +44,14 @@ namespace Ec_Link
         [Ignore]
         public bool DCOverrideState
         {
-            get { return ((Settings1 & 0x0002) != 0 ? true : false); }
+            get { return (Settings1 & 0x0002) != 0; }
             set { Settings1 = (uint)(value ? Settings1 | 0x0002 : Settings1 & 0xFFFFFFFFFFFFFFFD); }
         }
 
         [Ignore]
         public bool UseConfigTable
         {
-            get { return ((Settings1 & 0x0004) != 0 ? true : false); }
+            get { return (Settings1 & 0x0004) != 0; }
             set
             {
                 Settings1 = (uint)(value ? Settings1 | 0x0004 : Settings1 & 0xFFFFFFFFFFFFFFFB);
@@ -97,6 +97,6 @@ namespace Ec_Link
         #endregion
 
         [Ignore]
-        public DCOverrideEnum[] DCOverrideValues { get; } = ((DCOverrideEnum[])Enum.GetValues(typeof(DCOverrideEnum))).Cast<DCOverrideEnum>().ToArray();
+        public DCOverrideEnum[] DCOverrideValues { get; } = (DCOverrideEnum[])Enum.GetValues(typeof(DCOverrideEnum));
     }
 }

@@ -65,9 +65,8 @@ namespace Ec_Link
             // The window and the static accessor share one view model, so code here can go through
             // either DataContext or ViewModel.MainWinVM.
             DataContext = ViewModel.MainWinVM;
-            MainWinVM MyVM = (MainWinVM)DataContext;
             // Lets the view model clear both PDO list selections when its data changes.
-            MyVM.DeselectPdoIdLvEvent += Vm_DeselectPdoViewsEvent;
+            ViewModel.MainWinVM.DeselectPdoIdLvEvent += Vm_DeselectPdoViewsEvent;
 
             // Fills the tree from whatever project is already loaded before any selection events
             // are wired.
@@ -550,7 +549,7 @@ namespace Ec_Link
                         if (ledState)
                         {
                             StatusLed.Fill = Brushes.Yellow;
-                            ledState = false; ;
+                            ledState = false;
                         }
                     }
 

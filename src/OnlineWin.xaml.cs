@@ -104,9 +104,9 @@ namespace Ec_Link
         private void EcStateCombo_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
 
-            MiscDefs.EcModeDictionary.TryGetValue(EcStateCombo.SelectedItem.ToString(), out byte reqestedState);
+            MiscDefs.EcModeDictionary.TryGetValue(EcStateCombo.SelectedItem.ToString(), out byte requestedState);
 
-            int res = ViewModel.EcComms.SetEcState(reqestedState);
+            int res = ViewModel.EcComms.SetEcState(requestedState);
             if (res == 0)
             {
                 MessageBox.Show("Success!");
@@ -164,7 +164,6 @@ namespace Ec_Link
         private void TreeViewItem_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
             (sender as TreeViewItem).IsSelected = true;
-            object test = OnlineTree.SelectedItem;
         }
     }
 }

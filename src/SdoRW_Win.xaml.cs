@@ -49,7 +49,7 @@ namespace Ec_Link
                 sdoObj.SubIndex = Convert.ToInt32(SdoSubInTxt.Text);
                 sdoObj.ParamSize = Convert.ToInt32(SdoBitSizeTxt.Text);
 
-                sdoObj.Ca = CaCheckBox.IsChecked.GetValueOrDefault() == true ? true : false;
+                sdoObj.Ca = CaCheckBox.IsChecked.GetValueOrDefault();
                 sdoObj.ParamType = VendorDefs.OmronDataTypes.TryGetValue((string)(SdoTypeCombo.SelectedItem), out int value) ? value : 0x00;
                 sdoObj.SoemID = OnlineDeviceCombo.SelectedIndex + 1;
             }
@@ -89,7 +89,7 @@ namespace Ec_Link
                 sdoObj.SubIndex = Convert.ToInt32(SdoSubInTxt.Text);
                 sdoObj.ParamSize = Convert.ToInt32(SdoBitSizeTxt.Text);
 
-                sdoObj.Ca = CaCheckBox.IsChecked.GetValueOrDefault() == true ? true : false;
+                sdoObj.Ca = CaCheckBox.IsChecked.GetValueOrDefault();
                 sdoObj.ParamType = VendorDefs.OmronDataTypes.TryGetValue((string)(SdoTypeCombo.SelectedItem), out int value) ? value : 0x00;
                 sdoObj.SoemID = OnlineDeviceCombo.SelectedIndex + 1;
                 sdoObj.Param = Convert.ToInt32(SdoValueTxt.Text);

@@ -33,10 +33,9 @@ namespace Ec_Link
         {
             if (databasePath == string.Empty)
             {
-                string path = DummyDbPath;
                 userDbConnection?.CloseConnection();
-                userDbConnection = new Database(path);
-                CurrentDatabasePath = path;
+                userDbConnection = new Database(DummyDbPath);
+                CurrentDatabasePath = DummyDbPath;
             }
             else
             {

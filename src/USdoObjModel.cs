@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace Ec_Link
 {
     /// <summary>
-    /// SDO Object #1
+    /// An SDO object of a slave
     /// </summary>
     public class USdoObjModel : BaseItem, ISlaveModel
     {
