@@ -531,7 +531,7 @@ namespace Ec_Link
                             ledState = false;
                         }
                     }
-                    else if (ecstate == 0)
+                    else if (ecstate == (int)EcComms.EcState.EC_STATE_NONE)
                     {
                         // 1, 2, 3, 4 and 8 are shown as Init, Pre-Op, Boot, Safe Op and
                         // Operational, each blinking in its own colour; 0 shows as
@@ -543,7 +543,7 @@ namespace Ec_Link
                             ledState = false;
                         }
                     }
-                    else if (ecstate == 1)
+                    else if (ecstate == (int)EcComms.EcState.EC_STATE_INIT)
                     {
                         status = "Init";
                         if (ledState)
@@ -553,7 +553,7 @@ namespace Ec_Link
                         }
                     }
 
-                    else if (ecstate == 2)
+                    else if (ecstate == (int)EcComms.EcState.EC_STATE_PRE_OP)
                     {
                         status = "Pre-Op";
                         if (ledState)
@@ -562,7 +562,7 @@ namespace Ec_Link
                             ledState = false;
                         }
                     }
-                    else if (ecstate == 3)
+                    else if (ecstate == (int)EcComms.EcState.EC_STATE_BOOT)
                     {
                         status = "Boot";
                         if (ledState)
@@ -571,7 +571,7 @@ namespace Ec_Link
                             ledState = false;
                         }
                     }
-                    else if (ecstate == 4)
+                    else if (ecstate == (int)EcComms.EcState.EC_STATE_SAFE_OP)
                     {
                         status = "Safe Op";
                         if (ledState)
@@ -580,7 +580,7 @@ namespace Ec_Link
                             ledState = false;
                         }
                     }
-                    else if (ecstate == 8)
+                    else if (ecstate == (int)EcComms.EcState.EC_STATE_OPERATIONAL)
                     {
                         status = "Operational";
                         if (ledState)
@@ -589,7 +589,7 @@ namespace Ec_Link
                             ledState = false;
                         }
                     }
-                    else if (ecstate == 16)
+                    else if (ecstate == (int)EcComms.EcState.EC_STATE_ERROR)
                     {
                         // Error and unplugged states use a steady colour rather than the blink.
                         status = "Error";
