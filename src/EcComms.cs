@@ -953,7 +953,7 @@ namespace Ec_Link
                     int szTotalBytes = (int)fWupgBlock.MsgCntr;
                     bfrOffset += (int)fWupgBlock.BfrWordSize;
                     var ProjdataText = Encoding.Default.GetString(fWupgBlock.ProgBfr);
-                    int zipEndIndex = ProjdataText.IndexOf("@Z1p3nd@");
+                    int zipEndIndex = ProjdataText.IndexOf(Misc.ZipEndMark);
                     if (zipEndIndex != -1)
                     {
                         Byte[] outBfr = new Byte[szTotalBytes];
